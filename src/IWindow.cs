@@ -1,0 +1,23 @@
+using System;
+using UnityEngine;
+
+public class IWindow : MonoBehaviourSingleton<IWindow>
+{
+	public EWindowType Type;
+	public IWindow()
+	{
+	}
+
+	public void HideWindow()
+	{
+		base.gameObject.SetActive(false);
+	}
+
+	/// <summary>
+	/// Overrides must call base to turn the scene object on.
+	/// </summary>
+	public virtual void ShowWindow()
+	{
+		base.gameObject.SetActive(true);
+	}
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no behaviour yet; both callbacks are empty.
+/// </summary>
+public class UsingItem : MonoBehaviour
+{
+	void Start()
+	{
+	
+	}
+
+	void Update()
+	{
+	
+	}
+}
