@@ -41,7 +41,7 @@ public class Player : MonoBehaviourSingleton<Player>
 	
     public static System.Action OnRefreshSkelet = delegate{};
     
-    public void ActivateRagdoll(Rigidbody _target, Transform _point, float _power = 1.0f)
+    public void ActivateRagdoll(Rigidbody _target = null, Transform _point = null, float _power = 1.0f)
     {
         // Rigidbodies is indexed with the Colliders count, so both lists must be at least equally
         // long.
