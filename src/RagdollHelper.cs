@@ -235,7 +235,19 @@ public class RagdollHelper : MonoBehaviour
         return magnitude + Body.velocity.magnitude;
     }
 
+    /// <summary>
+    /// At rest the part shrinks to half its InitScale (true) or grows to double (false) and
+    /// ScaleState becomes -1 or 1. While a change is pending, any call reverts it to InitScale.
+    /// </summary>
     public void ChangeScale(bool _isDiscrease)
     {
+        if (ScaleState != 0)
+        {
+            transform.localScale = InitScale;
+            return;
+        }
+
+        transform.localScale = InitScale * (_isDiscrease ? 0.5f : 2.0f);
+        ScaleState = _isDiscrease ? -1 : 1;
     }
 }
