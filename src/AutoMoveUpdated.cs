@@ -56,10 +56,9 @@ public class AutoMoveUpdated : MonoBehaviour
 				}
 				break;
 			case EMoveState.TO_END:
-				// At Speed 0.5 a trip takes 2 s. Slerp treats the points as vectors from the
-				// origin, so the path curves unless the points are parallel.
+				// At Speed 0.5 a trip takes 2 s, on the straight line between the points.
 				DeltaTime += Time.deltaTime * Speed;
-				transform.position = Vector3.Slerp(StartPoint, EndPoint, DeltaTime);
+				transform.position = Vector3.Lerp(StartPoint, EndPoint, DeltaTime);
 
 				if (DeltaTime >= 1)
 				{
@@ -80,7 +79,7 @@ public class AutoMoveUpdated : MonoBehaviour
 				break;
 			case EMoveState.TO_START:
 				DeltaTime += Time.deltaTime * Speed;
-				transform.position = Vector3.Slerp(EndPoint, StartPoint, DeltaTime);
+				transform.position = Vector3.Lerp(EndPoint, StartPoint, DeltaTime);
 
 				if (DeltaTime >= 1)
 				{

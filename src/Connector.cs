@@ -60,8 +60,8 @@ public class Connector : MonoBehaviour
             return;
 
         Velocity = _col.relativeVelocity;
-		// It breaks on hit NeedHits+1: the check happens before the count goes up. With NeedHits 1
-		// it breaks on the second hit.
+		// The hit is counted first, so it breaks on its NeedHits-th hit.
+		HitsCount++;
 		if (HitsCount >= NeedHits) 
 		{
             // Each connector in the same group is destroyed at once with this hit's velocity,
@@ -86,10 +86,6 @@ public class Connector : MonoBehaviour
 	        {
 				Invoke("Destruction", TimeToInvoke);
 	        }
-		}
-		else
-		{
-			HitsCount++;
 		}
     }
 

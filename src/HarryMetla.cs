@@ -15,10 +15,10 @@ public class HarryMetla : MonoBehaviour
 	public GameObject Effect;
 
 	/// <summary>
-	/// The pose is saved on every enable, so a later enable saves whatever pose the object has
-	/// then.
+	/// The start pose is saved and Refresh subscribed once, as SparrowLift does, so the end of a ride
+	/// (which deactivates the broom) neither drops the subscription nor replaces the start pose.
 	/// </summary>
-	public void OnEnable()
+	public void Start()
 	{
 	    IsUsed = false;
         PlayerData.IsPauseMagnitude = false;
@@ -30,7 +30,7 @@ public class HarryMetla : MonoBehaviour
 		Level.OnChangeSystem += Refresh;
 	}
 
-	public void OnDisable()
+	public void OnDestroy()
 	{
 		Level.OnChangeSystem -= Refresh;
 	}

@@ -202,6 +202,7 @@ public class PlayerData : MonoBehaviourSingleton<PlayerData>
 			HitData[i].Hits = 0;
 		}
 		Multiplier = 1;
+		_distance = 0;
 		_hitScore = 0;
 		_distanceScore = 0;
 		// Distance is measured from here, so the player must be placed before this reset.

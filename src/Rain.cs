@@ -77,9 +77,9 @@ public class Rain : MonoBehaviour
 			
 			GeneratedItems.Add(_go);
 			
-			// Keeps at most MaxCount - 1 live items: with MaxCount 10 the tenth spawn removes the
+			// Keeps at most MaxCount live items: with MaxCount 10 the eleventh spawn removes the
 			// oldest.
-			if(GeneratedItems.Count >= MaxCount)
+			if(GeneratedItems.Count > MaxCount)
 			{
 				// The oldest entry may already be destroyed elsewhere, so it is only destroyed if
 				// still alive.
