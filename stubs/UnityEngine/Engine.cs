@@ -20,7 +20,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
         S,
         Escape,
         RightArrow,

@@ -89,7 +89,6 @@ namespace UnityEngine
         public GameObject gameObject => owner;
         public Transform transform => owner.transform;
         public override string name { get { return owner.name; } set { owner.name = value; } }
-        public string tag => owner.tag;
 
         public Rigidbody rigidbody => GetComponent<Rigidbody>();
         public Collider collider => GetComponent<Collider>();
@@ -119,15 +118,12 @@ namespace UnityEngine
                     Runtime.Wake(this);
             }
         }
-
-        public bool isActiveAndEnabled => m_Enabled && owner.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
     {
         public void Invoke(string methodName, float time) => Runtime.Invoke(this, methodName, time);
         public void CancelInvoke() => Runtime.CancelInvoke(this);
-        public void StartCoroutine(IEnumerator routine) => Runtime.StartCoroutine(this, routine);
         public void StartCoroutine(string methodName) => Runtime.StartCoroutine(this, (IEnumerator)Runtime.Send(this, methodName, null, true));
     }
 
