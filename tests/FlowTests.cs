@@ -114,8 +114,15 @@ public class FlowTests : GameTest
         S.Data.Locations["LEVEL_01"].BestScore = 120;
         S.Data.AddAchievementHit(EAchievementType.DAMAGE_HEAD);
         S.Data.AddAchievementHit(EAchievementType.DAMAGE_HEAD);
+        for (int i = 0; i < 14; i++)
+            S.Data.AddAchievementHit(EAchievementType.DAMAGE_LEG);
         S.LocationLines[1].Select();
         Application.Quit();
+        Assert.Equal("LEVEL_02", PlayerPrefs.GetString("CurrentLocation", ""));
+        Assert.Equal(120, PlayerPrefs.GetInt("LocationScore_LEVEL_01", 0));
+        Assert.Equal(1, PlayerPrefs.GetInt("Achievement_2_Count", 0));
+        Assert.Equal(-1, PlayerPrefs.GetInt("Achievement_0_Level", 0));
+        Assert.Equal(-5, PlayerPrefs.GetInt("Achievement_0_Count", -5));
 
         S = Start();
         PlayerData.AchievementData head = S.Data.GetAchievement(EAchievementType.DAMAGE_HEAD);
@@ -123,6 +130,7 @@ public class FlowTests : GameTest
         Assert.Equal(120, S.Data.GetBestScore("LEVEL_01"));
         Assert.Equal(1, head.Level);
         Assert.Equal(1, head.Data[1].CurrentCount);
+        Assert.Equal(-1, S.Data.GetAchievement(EAchievementType.DAMAGE_LEG).Level);
 
         S.Data.DeleteSave = true;
         S.Data.IsInitialized = false;

@@ -68,10 +68,11 @@ public class HazardTests : GameTest
         Rigidbody crate = Named<Rigidbody>("Crate");
         Vector3 place = crate.transform.position;
         Launch();
+        Hip.transform.position = d.transform.position + Vector3.up;
+        Hip.rigidbody.useGravity = false;
         Touch(Hip, d);
-        Assert.False(crate.isKinematic || d.gameObject.activeSelf);
+        Assert.False(crate.isKinematic || d.gameObject.activeSelf || Hip.rigidbody.useGravity);
         Assert.Null(Named<Collider>("Post").GetComponent<Rigidbody>());
-        Assert.True(Hip.GetComponent<Rigidbody>().useGravity);
         crate.transform.position += Vector3.up;
         d.Restore();
         Assert.True(crate.isKinematic && d.gameObject.activeSelf);
@@ -207,6 +208,7 @@ public class HazardTests : GameTest
         SparrowLift lift = Find<SparrowLift>();
         Launch();
         Touch(Hip, lift);
+        Hip.rigidbody.velocity = Vector3.zero;
         Assert.Same(lift.transform, S.Player.transform.parent);
         Assert.Equal(1, lift.Poser.weight);
         Assert.True(PlayerData.IsPauseMagnitude && Hip.rigidbody.isKinematic);

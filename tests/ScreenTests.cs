@@ -54,8 +54,10 @@ public class ScreenTests : GameTest
         var receiver = new GameObject("Receiver").AddComponent<Receiver>();
         S.Shop.Reciever = receiver.gameObject;
         S.Shop.SendMessageOnClose = "TakeCharacter";
+        S.Shop.Selected = 1;
         Click(S.ShopButton);
         S.Shop.gameObject.SendMessage("OnClick");
+        Assert.Equal(0, S.Shop.Selected);
         Assert.Same(CharacterBase.Instance.Characters[0].CharacterPrefab, receiver.Character);
     }
 
