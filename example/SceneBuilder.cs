@@ -1,7 +1,6 @@
 // The host's part: builds what the game's Unity scene file and prefabs would hold, wired as the
 // inspector would, and registers the location prefabs under Resources "Locations/". Every root is
 // built inactive and woken once its fields are set, as a loading scene is.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using CharacterShopScripts;
@@ -28,7 +27,7 @@ public class Scene
 
 public static class SceneBuilder
 {
-    public static readonly string[] PartNames = { "Head", "Hand", "Leg", "Tors", "Spine", "Hip" };
+    static readonly string[] PartNames = { "Head", "Hand", "Leg", "Tors", "Spine", "Hip" };
 
     public static Scene Build()
     {
