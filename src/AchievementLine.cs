@@ -17,6 +17,8 @@ public class AchievementLine : MonoBehaviour
         // Level -1 means every tier is done, and then the last tier stands in.
         int tier = (achievement.Level != -1) ? achievement.Level : achievement.Data.Length - 1;
         Icon.spriteName = Type.ToString() + "_" + tier;
-        Description.text = achievement.GetDescription(0) + " " + data.CurrentCount + "/" + data.NeedCount;
+        // No count is saved once every tier is done, so a finished achievement shows its last tier as full.
+        int count = (achievement.Level != -1) ? data.CurrentCount : data.NeedCount;
+        Description.text = achievement.GetDescription(0) + " " + count + "/" + data.NeedCount;
     }
 }

@@ -64,6 +64,7 @@ public class Connector : MonoBehaviour
 		HitsCount++;
 		if (HitsCount >= NeedHits) 
 		{
+			IsUsed = true;
             // Each connector in the same group is destroyed at once with this hit's velocity,
             // without its own delay, this one included.
             if ( GroupID != -1)
@@ -73,6 +74,7 @@ public class Connector : MonoBehaviour
                     if (MonoBehaviourSingleton<Level>.Instance.Connectors[i].GroupID == GroupID )
                     {
                         MonoBehaviourSingleton<Level>.Instance.Connectors[i].Velocity = Velocity;
+                        MonoBehaviourSingleton<Level>.Instance.Connectors[i].IsUsed = true;
                         MonoBehaviourSingleton<Level>.Instance.Connectors[i].Destruction();
                     }
                 }

@@ -205,8 +205,12 @@ public class PlayerData : MonoBehaviourSingleton<PlayerData>
 		_distance = 0;
 		_hitScore = 0;
 		_distanceScore = 0;
-		// Distance is measured from here, so the player must be placed before this reset.
+		// Distance is measured from where the hip, the part that reports it, stands once the player
+		// is placed, so the player must be placed before this reset.
 		LastPosition = Player.CachedTransform.position;		
+		foreach (RagdollHelper helper in Player.Instance.GetComponentsInChildren<RagdollHelper>())
+			if (helper.Part == ERagdollPart.HIP)
+				LastPosition = helper.transform.position;
 		IncreaseAchievement = new List<EAchievementType>();
 	}
 

@@ -40,6 +40,8 @@ public class Rain : MonoBehaviour
 	{
 		IsGenerating = true;
 		
+		// A generator still waiting from the last attempt is stopped, so only one runs.
+		StopCoroutine("Generating");
 		StartCoroutine("Generating");
 	}
 	

@@ -59,12 +59,14 @@ public class FlowTests : GameTest
     [Fact]
     public void FlightAddsDistanceAndDistanceScore()
     {
+        float start = Hip.transform.position.z;
         Launch();
         // The hip reports in FixedUpdate, where the last physics step has not yet moved it.
         Host.Step(5);
         float z = Hip.transform.position.z;
         Host.Step(1);
         float distance = S.Data.Distance;
+        Assert.Equal(z - start, distance, 3);
         Host.Step(9);
         z = Hip.transform.position.z - z;
         Host.Step(1);
@@ -131,6 +133,8 @@ public class FlowTests : GameTest
         Assert.Equal(1, head.Level);
         Assert.Equal(1, head.Data[1].CurrentCount);
         Assert.Equal(-1, S.Data.GetAchievement(EAchievementType.DAMAGE_LEG).Level);
+        Click(S.AchievementsButton);
+        Assert.Equal("damage leg: 10 times 10/10", S.Achievements.AchievementParent.GetComponentInChildren<AchievementLine>().Description.text);
 
         S.Data.DeleteSave = true;
         S.Data.IsInitialized = false;

@@ -31,6 +31,8 @@ public class HazardTests : GameTest
         Launch();
         Touch(Hip, c);
         Touch(Hip, c);
+        Touch(Hip, c);
+        Assert.Equal(2, c.HitsCount);
         Host.Step(20);
         Assert.True(c.rigidbody.isKinematic);
         Host.Step(6);
@@ -59,6 +61,8 @@ public class HazardTests : GameTest
         c.GroupID = other.GetComponent<Connector>().GroupID = 3;
         Touch(Hip, c);
         Assert.False(c.rigidbody.isKinematic || other.GetComponent<Rigidbody>().isKinematic);
+        Touch(Hip, other.transform);
+        Assert.Equal(0, other.GetComponent<Connector>().HitsCount);
     }
 
     [Fact]
@@ -259,7 +263,12 @@ public class HazardTests : GameTest
         Assert.All(rain.GeneratedItems, i => Assert.True(
             System.Math.Abs(i.transform.position.x) <= 5 && System.Math.Abs(i.transform.position.z - 26) <= 5 && !i.rigidbody.isKinematic));
         PlayerData.IsPlaying = false;
+        Host.Step(1);
+        PlayerData.IsPlaying = true;
+        Host.Step(1);
         GameObject newest = rain.GeneratedItems.Last();
+        Host.Step(48);
+        PlayerData.IsPlaying = false;
         Host.Step(100);
         Assert.Same(newest, rain.GeneratedItems.Last());
     }

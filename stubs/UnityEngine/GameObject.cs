@@ -124,7 +124,8 @@ namespace UnityEngine
     {
         public void Invoke(string methodName, float time) => Runtime.Invoke(this, methodName, time);
         public void CancelInvoke() => Runtime.CancelInvoke(this);
-        public void StartCoroutine(string methodName) => Runtime.StartCoroutine(this, (IEnumerator)Runtime.Send(this, methodName, null, true));
+        public void StartCoroutine(string methodName) => Runtime.StartCoroutine(this, (IEnumerator)Runtime.Send(this, methodName, null, true), methodName);
+        public void StopCoroutine(string methodName) => Runtime.StopCoroutine(this, methodName);
     }
 
     public class Transform : Component

@@ -22,6 +22,7 @@ namespace UnityEngine
         {
             public MonoBehaviour Owner;
             public IEnumerator Steps;
+            public string Name;
             public int Frame;
             public float WakeTime;
         }
@@ -125,12 +126,15 @@ namespace UnityEngine
         internal static void CancelInvoke(MonoBehaviour owner) => invokes.RemoveAll(i => i.owner == owner);
 
         /// <summary>Runs the routine to its first yield at once, as Unity does.</summary>
-        internal static void StartCoroutine(MonoBehaviour owner, IEnumerator steps)
+        internal static void StartCoroutine(MonoBehaviour owner, IEnumerator steps, string name = null)
         {
-            var routine = new Routine { Owner = owner, Steps = steps };
+            var routine = new Routine { Owner = owner, Steps = steps, Name = name };
             if (Advance(routine))
                 routines.Add(routine);
         }
+
+        /// <summary>Stops the owner's routines started by that method name.</summary>
+        internal static void StopCoroutine(MonoBehaviour owner, string name) => routines.RemoveAll(r => r.Owner == owner && r.Name == name);
 
         static bool Advance(Routine routine)
         {
