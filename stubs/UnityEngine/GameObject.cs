@@ -74,8 +74,11 @@ namespace UnityEngine
             ? components.OfType<T>().Concat(transform.children.SelectMany(c => c.gameObject.GetComponentsInChildren<T>())).ToArray()
             : new T[0];
 
+        /// <summary>As in Unity, an inactive object gets no message.</summary>
         public void SendMessage(string methodName, object value = null)
         {
+            if (!activeInHierarchy)
+                return;
             foreach (var component in components.ToArray())
                 Runtime.Send(component, methodName, value);
         }
