@@ -15,6 +15,7 @@ public class Scene
     public Player Player;
     public RagdollHelper[] Parts;
     public UIButton PlayButton, PlayAgainButton, LocationsButton, AchievementsButton, ShopButton, BackButton;
+    public UIButton ShopBackButton, NextButton, PrevButton;
     public InGameWindow InGame;
     public GameOverWindow GameOver;
     public AchievementWindow Achievements;
@@ -37,8 +38,9 @@ public static class SceneBuilder
 
         GameObject cameraRoot = Root("Main Camera");
         cameraRoot.tag = "MainCamera";
-        cameraRoot.transform.position = new Vector3(0, 2, -6);
-        cameraRoot.transform.forward = new Vector3(0, -1, 6);
+        // At the 45° pitch that every location change sets, the whole body is on screen.
+        cameraRoot.transform.position = new Vector3(0, 5, -7);
+        cameraRoot.transform.forward = new Vector3(0, -1, 1);
         s.Camera = cameraRoot.AddComponent<Camera>();
         cameraRoot.AddComponent<CameraController>();
 
@@ -141,6 +143,9 @@ public static class SceneBuilder
         var shopWindow = Window<CharacterShopWindow>(ui, "CharacterShopWindow", EWindowType.CHARACTER_SHOP);
         s.Shop = BuildShop(shopWindow.gameObject);
         shopWindow.Shop = s.Shop.gameObject;
+        s.ShopBackButton = Button(shopWindow.gameObject, "BackButton", () => wm.ChangeWindow(EWindowType.MAIN));
+        s.NextButton = Button(shopWindow.gameObject, "NextButton", s.Shop.OnNext);
+        s.PrevButton = Button(shopWindow.gameObject, "PrevButton", s.Shop.OnPrev);
         wm.Windows.AddRange(new IWindow[] { main, s.InGame, locations, s.Achievements, s.GameOver, shopWindow });
     }
 
@@ -247,6 +252,13 @@ public static class SceneBuilder
             part.Parents = parents.ToArray();
             s.Parts[i] = part;
         }
+        // An extra collider on the head hands its hits to the head, as a ragdoll's armour would.
+        GameObject helmet = Make("Helmet", s.Parts[0].gameObject, 0, 0.2f, 0);
+        helmet.tag = "Player";
+        helmet.AddComponent<BoxCollider>();
+        // Its own kinematic body keeps "UpdateRagdoll"'s collider and body lists paired.
+        helmet.AddComponent<Rigidbody>().isKinematic = true;
+        helmet.AddComponent<RagdollRedirect>().RedirectRagdoll = s.Parts[0];
         player.Colliders = s.Parts.Select(p => (Collider)p.GetComponent<BoxCollider>()).ToList();
         player.Rigidbodies = s.Parts.Select(p => p.GetComponent<Rigidbody>()).ToList();
         return player;
@@ -345,6 +357,7 @@ public static class SceneBuilder
         level.Bombers.Add(Hazard<Bomber>(root, "Bomber", 0, 0.5f, 6));
         level.Bombers[0].gameObject.AddComponent<MeshRenderer>();
         level.Connectors.Add(Hazard<Connector>(root, "Connector", 0, 1, 10));
+        level.Connectors[0].gameObject.tag = "Connecter";
         Hazard<Pusher>(root, "Pusher", 0, 1, 14).transform.localEulerAngles = new Vector3(-90, 0, 0);
         if (!_isFull)
             return;

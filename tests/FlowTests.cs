@@ -29,6 +29,8 @@ public class FlowTests : GameTest
         Click(S.ShopButton);
         Assert.Equal(new[] { EWindowType.CHARACTER_SHOP }, Shown());
         Assert.True(S.Shop.gameObject.activeInHierarchy);
+        Click(S.ShopBackButton);
+        Assert.Equal(new[] { EWindowType.MAIN }, Shown());
     }
 
     [Fact]
@@ -160,6 +162,9 @@ public class FlowTests : GameTest
         Assert.True(one.SelectButton.activeSelf && two.SelectIcon.activeSelf);
         Assert.False(one.SelectIcon.activeSelf || two.SelectButton.activeSelf);
         Assert.Equal(45, S.Camera.transform.eulerAngles.x, 3);
+        Click(S.BackButton);
+        Launch();
+        Assert.True(PlayerData.IsPlaying);
     }
 
     [Fact]
@@ -169,6 +174,7 @@ public class FlowTests : GameTest
         Launch();
         Touch(Hip, level.Bombers[0]);
         PlayerData.IsPlaying = false;
+        S.Camera.transform.eulerAngles = Vector3.zero;
         Click(S.LocationsButton);
         S.LocationLines[0].Select();
         Assert.Same(level, Level.Instance);
@@ -234,8 +240,8 @@ public class FlowTests : GameTest
 
         p.Colliders.Clear();
         p.gameObject.SendMessage("UpdateRagdoll");
-        Assert.Equal(6, p.Colliders.Count);
-        Assert.Equal(6, p.Rigidbodies.Count);
+        Assert.Equal(7, p.Colliders.Count);
+        Assert.Equal(7, p.Rigidbodies.Count);
     }
 
     [Fact]

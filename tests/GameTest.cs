@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using Xunit;
 
 /// <summary>
 /// Each test starts the program afresh on the start's scene: everything unloaded, the game's
@@ -51,11 +52,13 @@ public abstract class GameTest : IDisposable
         Host.Step(1);
     }
 
-    /// <summary>Opens the play window and clicks on the hip.</summary>
+    /// <summary>Opens the play window and clicks on the hip, which must be on screen.</summary>
     protected void Launch()
     {
         Click(S.PlayButton);
-        Host.Click(S.Camera.WorldToScreenPoint(Hip.transform.position));
+        Vector3 point = S.Camera.WorldToScreenPoint(Hip.transform.position);
+        Assert.True(point.x >= 0 && point.x <= S.Camera.pixelWidth && point.y >= 0 && point.y <= S.Camera.pixelHeight);
+        Host.Click(point);
         Host.Step(1);
     }
 

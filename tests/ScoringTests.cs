@@ -54,10 +54,7 @@ public class ScoringTests : GameTest
         Touch(Hip, wall);
         Assert.Equal(2, S.Data.GetHitsCount());
 
-        var armor = new GameObject("Armor");
-        armor.AddComponent<BoxCollider>();
-        armor.AddComponent<RagdollRedirect>().RedirectRagdoll = S.Part(ERagdollPart.HEAD);
-        Touch(armor.transform, wall);
+        Touch(S.Player.GetComponentInChildren<RagdollRedirect>(), wall);
         Assert.Equal(1, S.Data.HitData[(int)ERagdollPart.HEAD].Hits);
     }
 
