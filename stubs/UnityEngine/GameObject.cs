@@ -90,7 +90,10 @@ namespace UnityEngine
         internal bool awoken, enabledCalled, started;
 
         public GameObject gameObject => owner;
-        public Transform transform => owner.transform;
+        /// <summary>As in Unity, a destroyed component's transform can no longer be reached.</summary>
+        public Transform transform => destroyed
+            ? throw new InvalidOperationException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.")
+            : owner.transform;
         public override string name { get { return owner.name; } set { owner.name = value; } }
 
         public Rigidbody rigidbody => GetComponent<Rigidbody>();

@@ -1,8 +1,9 @@
 // Small working replacement of the iTween library (not to be had here): MoveTo along a path at a
 // speed or over a time, RotateTo euler angles (world or local) by the shorter turn, looptype none,
 // loop or pingPong, orienttopath, and oncomplete sent to oncompletetarget at the end. Each tween is
-// a component on the moved object that steps every frame. Paths are straight between their nodes
-// and start, as iTween's do, from where the object stands; easing is linear only.
+// a component on the moved object that steps every frame; as in iTween, a new move (or rotation)
+// replaces the one the object is running. Paths are straight between their nodes and start, as
+// iTween's do, from where the object stands; easing is linear only.
 using System;
 using System.Collections;
 using System.Linq;
@@ -43,7 +44,7 @@ public class iTween : MonoBehaviour
     public static void MoveTo(GameObject target, Hashtable args)
     {
         Vector3[] nodes = (Vector3[])args["path"];
-        iTween tween = Launch(target, args);
+        iTween tween = Launch(target, args, false);
         tween.path = new[] { target.transform.position }.Concat(nodes).ToArray();
         for (int i = 1; i < tween.path.Length; i++)
             tween.length += Vector3.Distance(tween.path[i - 1], tween.path[i]);
@@ -53,8 +54,7 @@ public class iTween : MonoBehaviour
 
     public static void RotateTo(GameObject target, Hashtable args)
     {
-        iTween tween = Launch(target, args);
-        tween.rotating = true;
+        iTween tween = Launch(target, args, true);
         tween.isLocal = args["isLocal"] is true;
         tween.fromAngles = tween.isLocal ? target.transform.localEulerAngles : target.transform.eulerAngles;
         Vector3 to = (Vector3)args["rotation"];
@@ -68,9 +68,12 @@ public class iTween : MonoBehaviour
             Destroy(tween);
     }
 
-    static iTween Launch(GameObject target, Hashtable args)
+    static iTween Launch(GameObject target, Hashtable args, bool rotating)
     {
+        foreach (var running in target.GetComponents<iTween>().Where(t => t.rotating == rotating))
+            Destroy(running);
         iTween tween = target.AddComponent<iTween>();
+        tween.rotating = rotating;
         tween.loopType = args["looptype"] is LoopType loop ? loop : LoopType.none;
         tween.onComplete = args["oncomplete"] as string;
         tween.onCompleteTarget = args["oncompletetarget"] as GameObject ?? target;
