@@ -79,8 +79,7 @@ public class Connector : MonoBehaviour
                     }
                 }
             }
-
-	        if (TimeToInvoke == 0)
+	        else if (TimeToInvoke == 0)
 	        {
                 Destruction();
 	        }

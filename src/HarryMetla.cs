@@ -60,7 +60,7 @@ public class HarryMetla : MonoBehaviour
 		// Detaches the player and puts it back at the level start, so a reset in mid-ride does not
 		// leave it parented.
 		MonoBehaviourSingleton<Player>.CachedTransform.parent = null;
-		MonoBehaviourSingleton<Player>.CachedTransform.position = MonoBehaviourSingleton<Level>.Instance.PlayerPosition.position;
+		MonoBehaviourSingleton<Player>.CachedTransform.position = MonoBehaviourSingleton<Level>.Instance.PlayerPosition.position + MonoBehaviourSingleton<Player>.Instance.DeltaPosition;
 		MonoBehaviourSingleton<Player>.CachedTransform.eulerAngles = MonoBehaviourSingleton<Level>.Instance.PlayerPosition.localEulerAngles + MonoBehaviourSingleton<Player>.Instance.DeltaAngle;
 	}
 
@@ -73,6 +73,9 @@ public class HarryMetla : MonoBehaviour
         {
             return;
         }
+
+        if (IsUsed)
+            return;
 
         // The ride needs the HIP helper and a GenericPoser on the Player; if either is missing,
         // nothing changes.

@@ -4,12 +4,12 @@ using System.Collections.Generic;
 
 /// <summary>
 /// One per body part. Each instance adds itself to a static list in Awake so other code can find a
-/// part by its ERagdollPart.
+/// part by its ERagdollPart, and leaves it when destroyed.
 /// </summary>
 public class RagdollHelper : MonoBehaviour
 {
     /// <summary>
-    /// Only Clear removes entries from this list. Nothing here removes a single helper.
+    /// A destroyed helper removes itself; Clear empties the list.
     /// </summary>
     static List<RagdollHelper> Helpers = new List<RagdollHelper>();
 
@@ -56,6 +56,7 @@ public class RagdollHelper : MonoBehaviour
     public int ScaleState;
 
     Vector3 Force;
+    Action RefreshSkelet;
 
     public void Awake()
     {
@@ -70,7 +71,7 @@ public class RagdollHelper : MonoBehaviour
 
         // On a skeleton refresh, restores the pose captured above and reverts any pending scale
         // change at once.
-        Player.OnRefreshSkelet += () =>
+        Player.OnRefreshSkelet += RefreshSkelet = () =>
         {
             transform.localPosition = InitPosition;
             transform.localEulerAngles = InitRotation;
@@ -85,6 +86,15 @@ public class RagdollHelper : MonoBehaviour
         };
 
         ConnectedRigidbodies = new List<Rigidbody>();
+    }
+
+    /// <summary>
+    /// A destroyed part is no longer found or reset.
+    /// </summary>
+    public void OnDestroy()
+    {
+        Helpers.Remove(this);
+        Player.OnRefreshSkelet -= RefreshSkelet;
     }
 
     /// <summary>

@@ -30,6 +30,9 @@ public class Rain : MonoBehaviour
 	
 	public void OnDisable()
 	{
+		// Update starts generating again once the object is enabled.
+		IsGenerating = false;
+		
 		foreach(GameObject go in GeneratedItems)
 		{
 			Destroy(go);

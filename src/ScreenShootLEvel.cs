@@ -17,8 +17,9 @@ public class ScreenShootLEvel : MonoBehaviour
     {
         if (Input.GetKeyDown(KeyCode.RightArrow))
         {
-            // ActiveNumber starts at -1, so the first press shows index 0.
-            ActiveNumber += 1;
+            // ActiveNumber starts at -1, so the first press shows index 0; after the last the first
+            // is shown again.
+            ActiveNumber = (ActiveNumber + 1) % Levels.Length;
 
             if(ActiveLevel != null)
                 Destroy(ActiveLevel);
@@ -26,7 +27,7 @@ public class ScreenShootLEvel : MonoBehaviour
             ActiveLevel = (GameObject)Instantiate(Levels[ActiveNumber]);
         }
 
-        if(Input.GetKeyDown(KeyCode.S))
+        if(Input.GetKeyDown(KeyCode.S) && ActiveLevel != null)
         {
             // The file is named after the level, minus the "(Clone)" suffix Unity appends to
             // instances.

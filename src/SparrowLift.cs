@@ -98,7 +98,7 @@ public class SparrowLift : MonoBehaviour
 		// The player is unparented before being moved back to the level start, otherwise it would
 		// move with the lift.
 		Player.CachedTransform.parent = null;
-		Player.CachedTransform.position = Level.Instance.PlayerPosition.position;
+		Player.CachedTransform.position = Level.Instance.PlayerPosition.position + Player.Instance.DeltaPosition;
 		Player.CachedTransform.eulerAngles = Level.Instance.PlayerPosition.localEulerAngles + Player.Instance.DeltaAngle;
 	}
 	
@@ -110,6 +110,11 @@ public class SparrowLift : MonoBehaviour
 		}
 		
 		if(!PlayerData.IsPlaying)
+		{
+			return;
+		}
+		
+		if(IsUsed)
 		{
 			return;
 		}

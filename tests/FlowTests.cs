@@ -242,6 +242,10 @@ public class FlowTests : GameTest
         p.gameObject.SendMessage("UpdateRagdoll");
         Assert.Equal(7, p.Colliders.Count);
         Assert.Equal(7, p.Rigidbodies.Count);
+
+        Object.Destroy(S.Part(ERagdollPart.HEAD).gameObject);
+        p.DeactivateRagdoll();
+        Assert.Null((object)RagdollHelper.GetHelper(ERagdollPart.HEAD));
     }
 
     [Fact]
