@@ -166,7 +166,7 @@ public class Level : MonoBehaviourSingleton<Level>
 		OnChangeSystem();
 
 		// Parts are read as ERagdollPart values 0 to 5; missing helpers are skipped.
-		for(int i = 0; i < 6; i++)
+		for(int i = 0; i < (int)ERagdollPart.COUNT; i++)
 		{
 			RagdollHelper _helper = RagdollHelper.GetHelper((ERagdollPart)i);
 			
