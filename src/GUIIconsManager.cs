@@ -59,8 +59,8 @@ public class GUIIconsManager : MonoBehaviourSingleton<GUIIconsManager>
 			// width 40 and HeightDicrease 0.05, icon 2 sits at x = 40*2*0.9 = 72 and its scale is
 			// 0.9.
 			UsedIcons[i].transform.localPosition = new Vector3(
-				IconWidth * (float)i * (1 - i * HeightDicrease),
-				-IconHeight * (float)i * (1 - i * HeightDicrease) ,0);
+				IconWidth * i * (1 - i * HeightDicrease),
+				-IconHeight * i * (1 - i * HeightDicrease) ,0);
 			UsedIcons[i].transform.localScale = new Vector3(1f - 0.05f*i, 1f - 0.05f * i, 1f - 0.05f * i);
 		}
 		

@@ -185,6 +185,6 @@ public class Level : MonoBehaviourSingleton<Level>
 	public static string GetLocationName(string _type)
 	{
 		// Turns underscores into spaces, e.g. "Old_Town" becomes "Old Town".
-		return _type.ToString().Replace("_", " ");
+		return _type.Replace("_", " ");
 	}
 }

@@ -28,7 +28,7 @@ public class LocationLine : MonoBehaviour
 	
     public void Refresh()
     {
-    	NameLocation.text = Name.ToString().Replace("_", " ");
+    	NameLocation.text = Name.Replace("_", " ");
     	
     	
     	// The select button is hidden and the icon shown only for the current location.
