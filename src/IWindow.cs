@@ -4,13 +4,10 @@ using UnityEngine;
 public class IWindow : MonoBehaviourSingleton<IWindow>
 {
 	public EWindowType Type;
-	public IWindow()
-	{
-	}
 
 	public void HideWindow()
 	{
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 
 	/// <summary>
@@ -18,6 +15,6 @@ public class IWindow : MonoBehaviourSingleton<IWindow>
 	/// </summary>
 	public virtual void ShowWindow()
 	{
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 	}
 }
