@@ -85,9 +85,9 @@ namespace CharacterShopScripts
             {
                 activeObject.SetActive(true);
             }
-            foreach (GameObject activeObject in HideObjects)
+            foreach (GameObject hideObject in HideObjects)
             {
-                activeObject.SetActive(false);
+                hideObject.SetActive(false);
             }
 
 			foreach (var characterItem in _characterItems)
